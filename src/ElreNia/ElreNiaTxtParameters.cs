@@ -1,0 +1,174 @@
+namespace ElreNia
+{
+    using System;
+
+    /// <summary>
+    /// Base for "name = value" text files. A line starting with '!' or '*' is a comment, and '!'
+    /// later in a line starts a trailing comment.
+    /// </summary>
+    public abstract class TxtParameter
+    {
+        protected string name;
+        protected string strValue;
+        private string filename;
+
+        public TxtParameter(string _filename, string _name)
+        {
+            this.filename = _filename;
+            this.name = _name;
+        }
+
+        public bool find()
+        {
+            System.IO.StreamReader reader = new System.IO.StreamReader(this.filename);
+            string str = reader.ReadLine();
+            while (str != null)
+            {
+                if (str.Contains("=") && !((str.IndexOf('!') == 0) | (str.IndexOf('*') == 0)))
+                {
+                    // Splitting on both '=' and '!' removes a trailing comment: "dt = 5 ! step"
+                    // gives "5". A value that itself contains '=' is cut at that sign.
+                    string[] strArray = str.Split(new char[] { '=', '!' }, StringSplitOptions.RemoveEmptyEntries);
+                    // Names match case-insensitively. A line with no value after '=' is skipped,
+                    // so a later line with the same name can still match.
+                    if ((2 <= strArray.Length) && (string.Compare(strArray[0].Trim(), this.name, true) == 0))
+                    {
+                        this.strValue = strArray[1].Trim();
+                        reader.Close();
+                        return true;
+                    }
+                }
+                str = reader.ReadLine();
+            }
+            reader.Close();
+            return false;
+        }
+    }
+
+    public class TxtDoubleParameter : TxtParameter
+    {
+        private double value;
+
+        public TxtDoubleParameter(string _filename, string _name, double _default) : base(_filename, _name)
+        {
+            this.find(_default);
+        }
+
+        private void find(double _default)
+        {
+            if (this.find())
+            {
+                // The current culture decides the decimal separator, so "0.5" may fail or misparse
+                // where ',' is the separator.
+                this.value = Convert.ToDouble(this.strValue);
+            }
+            else
+            {
+                this.value = _default;
+                string message = "Parameter " + this.name + " not found. Defaultvalue used ({0})";
+                object[] objArray1 = new object[] { this.value };
+                Console.WriteLine(message, objArray1);
+            }
+        }
+
+        public double Value
+        {
+            get { return this.value; }
+        }
+    }
+
+    public class TxtIntParameter : TxtParameter
+    {
+        private int value;
+
+        public TxtIntParameter(string _filename, string _name, int _default) : base(_filename, _name)
+        {
+            this.find(_default);
+        }
+
+        private void find(int _default)
+        {
+            if (this.find())
+            {
+                this.value = Convert.ToInt32(this.strValue);
+            }
+            else
+            {
+                this.value = _default;
+                string message = "Parameter " + this.name + " not found. Defaultvalue used ({0})";
+                object[] objArray1 = new object[] { this.value };
+                Console.WriteLine(message, objArray1);
+            }
+        }
+
+        public int Value
+        {
+            get { return this.value; }
+        }
+    }
+
+    public class TxtBoolParameter : TxtParameter
+    {
+        private bool value;
+
+        public TxtBoolParameter(string _filename, string _name, bool _default) : base(_filename, _name)
+        {
+            this.find(_default);
+        }
+
+        private void find(bool _default)
+        {
+            if (this.find())
+            {
+                string str = this.strValue;
+                // The same substring replacement as in BoolParameter; "yes"/"no" become valid
+                // input for Convert.ToBoolean.
+                str = str.Replace("yes", "True");
+                str = str.Replace("no", "False");
+                this.value = Convert.ToBoolean(str);
+            }
+            else
+            {
+                this.value = _default;
+                string message = "Parameter " + this.name + " not found. Defaultvalue used ({0})";
+                object[] objArray1 = new object[] { this.value };
+                Console.WriteLine(message, objArray1);
+            }
+        }
+
+        public bool Value
+        {
+            get { return this.value; }
+        }
+    }
+
+    public class TxtStringParameter : TxtParameter
+    {
+        private string value;
+
+        public TxtStringParameter(string _filename, string _name, string _default) : base(_filename, _name)
+        {
+            this.find(_default);
+        }
+
+        private void find(string _default)
+        {
+            if (this.find())
+            {
+                this.value = this.strValue;
+            }
+            else
+            {
+                this.value = _default;
+                string message = "Parameter " + this.name + " not found. Defaultvalue used ({0})";
+                object[] objArray1 = new object[] { this.value };
+                Console.WriteLine(message, objArray1);
+            }
+        }
+
+        public string Value
+        {
+            get { return this.value; }
+        }
+    }
+}
