@@ -78,12 +78,12 @@ namespace ElreNia
             //time before the start of the current year, and so load from one year before
             if (startIndex < 0)
             {
-                data.insRows(load(year - 1), 0);
-                // After the previous year is prepended, both indexes are shifted by one year's row
-                // count. This uses the current year's count, which differs for a leap previous
-                // year.
-                startIndex = startIndex + count;
-                endIndex = endIndex + count;
+                Matrix previous = load(year - 1);
+                data.insRows(previous, 0);
+                // After the previous year is prepended, both indexes are shifted by the previous
+                // year's row count.
+                startIndex = startIndex + previous.RowCount;
+                endIndex = endIndex + previous.RowCount;
             }
 
             Matrix res = data.GetRows(startIndex, endIndex);
