@@ -65,7 +65,7 @@ namespace SyraRa
                 {
                     if (col == maxCols) break;
                     Dates[row].Values.Add(
-                        new ColItem(root, xpath+"/"+name+"/date"+row, "value" + col, "-", grid, row, col, source.format));
+                        new ColItem(root, xpath+"/"+name+"/date"+row, "value" + col, "-", grid, row, col, col == 0 ? Format.Date : source.format));
                         // at this point, ColItem.Par created during WriteXml does not exist yet 
                     if (Dates[row].Values[col].Par == null)
                         Dates[row].Values[col].Par = new XmlParameter(root, xpath+"/"+name+"/date"+row, "value"+col, "");
