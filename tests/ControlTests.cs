@@ -121,6 +121,14 @@ namespace Tests
             return p;
         }
 
+        static DataGridView Grid(Form form)
+        {
+            DataGridView grid = new DataGridView();
+            form.Controls.Add(grid);
+            DateParameter.SetGrid(grid);
+            return grid;
+        }
+
         static string[] Row(DataGridView grid, int row)
         {
             return Enumerable.Range(0, grid.ColumnCount).Select(c => grid[c, row].Value as string).ToArray();
@@ -132,9 +140,7 @@ namespace Tests
             using (TempDir dir = new TempDir())
             using (Form form = new Form())
             {
-                DataGridView grid = new DataGridView();
-                form.Controls.Add(grid);
-                DateParameter.SetGrid(grid);
+                DataGridView grid = Grid(form);
                 XmlDocument doc = Load(dir);
                 DateParameter heating = Heating(doc);
                 heating.ReadXml();
@@ -170,9 +176,7 @@ namespace Tests
             using (TempDir dir = new TempDir())
             using (Form form = new Form())
             {
-                DataGridView grid = new DataGridView();
-                form.Controls.Add(grid);
-                DateParameter.SetGrid(grid);
+                DataGridView grid = Grid(form);
                 XmlDocument doc = Load(dir);
                 DateParameter source = Heating(doc);
                 source.ReadXml();
