@@ -67,18 +67,21 @@ namespace Tests
                 });
                 Storage s = null;
                 TempDir.Console(() => s = new Storage(600, "t", year, 100));
-                for (int i = 0; i < 6; i++)
-                {
+                for (int i = 0; i < 12; i++)
                     s.add(newYear.AddMinutes(10 * i), i);
+                for (int i = 0; i < 6; i++)
                     s.add(newYear.AddYears(1).AddMinutes(10 * (i - 6)), 10 + i);
-                }
-                s.save();
 
-                // a get keeps the other year's rows, so each request uses a new Storage
                 Assert.Equal(new double[] { 100, 101, 102, 103, 104, 105, 0, 1, 2, 3, 4, 5 },
-                    Values(new Storage(600, "t", year, 100).get(newYear.AddHours(-1), newYear.AddMinutes(50), 600)));
+                    Values(s.get(newYear.AddHours(-1), newYear.AddMinutes(50), 600)));
+                Assert.Equal(new double[] { 6, 7, 8, 9, 10, 11 }, Values(s.get(newYear.AddHours(1), newYear.AddMinutes(110), 600)));
                 Assert.Equal(new double[] { 10, 11, 12, 13, 14, 15, 200, 201, 202, 203, 204, 205 },
-                    Values(new Storage(600, "t", year, 100).get(newYear.AddYears(1).AddHours(-1), newYear.AddYears(1).AddMinutes(50), 600)));
+                    Values(s.get(newYear.AddYears(1).AddHours(-1), newYear.AddYears(1).AddMinutes(50), 600)));
+                s.add(newYear.AddHours(2), 12);
+                Assert.Equal(new double[] { 10, 11, 12 }, Values(s.get(newYear.AddMinutes(100), newYear.AddHours(2), 600)));
+                s.save();
+                Assert.Equal(new double[] { 10, 11, 12 },
+                    Values(new Storage(600, "t", year, 100).get(newYear.AddMinutes(100), newYear.AddHours(2), 600)));
             }
         }
 

@@ -67,11 +67,13 @@ namespace ElreNia
 
             //If the endindex is greater than the total number of lines in the data that
             //we have, then [try to] load the next year 
+            Matrix rows = data; // other years are joined in a new matrix, so data keeps this year's rows
             if (endIndex >= count)
             {
                 // The next year is appended at the end, so indexes past this year continue into
                 // it.
-                data.insRows(load(year + 1), data.RowCount);
+                rows = load(year + 1);
+                rows.insRows(data, 0);
             }
 
             //If the start index is less than 0, represents negative index [to represent
@@ -79,14 +81,15 @@ namespace ElreNia
             if (startIndex < 0)
             {
                 Matrix previous = load(year - 1);
-                data.insRows(previous, 0);
                 // After the previous year is prepended, both indexes are shifted by the previous
                 // year's row count.
                 startIndex = startIndex + previous.RowCount;
                 endIndex = endIndex + previous.RowCount;
+                previous.insRows(rows, previous.RowCount);
+                rows = previous;
             }
 
-            Matrix res = data.GetRows(startIndex, endIndex);
+            Matrix res = rows.GetRows(startIndex, endIndex);
 
             // A missing first sample is filled with the first sample present, so the interpolation
             // has a left end.
