@@ -165,6 +165,15 @@ namespace Tests
                 Assert.Equal(new[] { 0, 1, 2 }, heating.Dates.Select(d => d.Values.Last().Row));
 
                 heating.ShowControl();
+                grid[0, 1].Value = "";
+                Assert.True(heating.ReadControl());
+                heating.WriteXml();
+                heating.ReadXml();
+                heating.ShowControl();
+                Assert.Equal(new[] { "01-01", "06:00=18", "18:00=16" }, Row(grid, 0));
+                Assert.Equal(new[] { "01-09", "08:30=19", "00:00=15" }, Row(grid, 1));
+                Assert.Null(doc.SelectSingleNode("root/sim/heating/date2"));
+
                 grid[2, 0].Value = "";
                 Assert.False(heating.ReadControl());
             }

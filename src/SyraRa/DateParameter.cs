@@ -176,7 +176,10 @@ namespace SyraRa
                             // in the date numbering.
                             item.Row = count;   // this row number might have changed 
                             for (int i = 0; i < item.Values.Count; i++)
+                            {
                                 item.Values[i].Row = count;    // this row number might have changed 
+                                item.Values[i].Par = new XmlParameter(root, xpath+"/"+name+"/date"+count, "value"+i, item.Values[i].Par.AsString);
+                            }
                             vector.Add(item);
                             count++;
                         }
