@@ -20,6 +20,7 @@ namespace Tests
             Assert.Equal(new DateTime(2021, 5, 1, 10, 15, 0), Time.RoundTo(t.AddMinutes(1), 15, Time.eRoundingDirection.Nearest));
             Assert.Equal(new DateTime(2021, 5, 1, 10, 15, 0), Time.RoundTo(t, 15, Time.eRoundingDirection.Up));
             Assert.Equal(new DateTime(2021, 5, 1, 10, 0, 0), Time.RoundTo(t, 15, Time.eRoundingDirection.Down));
+            Assert.Equal(new DateTime(2021, 5, 1, 10, 15, 0), Time.RoundTo(new DateTime(2021, 5, 1, 10, 15, 0), 15, Time.eRoundingDirection.Up));
 
             Assert.Equal("730486.500000000", Time.toMatlabDate(new DateTime(2000, 1, 1, 12, 0, 0)));
         }

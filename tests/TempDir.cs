@@ -45,5 +45,16 @@ namespace Tests
             finally { System.Console.SetOut(old); }
             return writer.ToString();
         }
+
+        /// <summary>
+        /// Runs the action on a machine whose culture uses a comma as decimal separator.
+        /// </summary>
+        public static void CommaCulture(Action action)
+        {
+            System.Globalization.CultureInfo old = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("nl-NL");
+            try { action(); }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = old; }
+        }
     }
 }

@@ -26,6 +26,7 @@ namespace Tests
                 Assert.Contains("Parameter x not found. Defaultvalue used (7)", message);
                 Assert.Equal(new double[] { 4, 5 }, new DoubleArrayParameter("y", "4 5", file).Values);
                 Assert.Equal(3, new IntParameter("N", 3, file).Value);
+                TempDir.CommaCulture(() => Assert.Equal(new[] { 1, 2.5, 3 }, new DoubleArrayParameter("list", "", file).Values));
             }
         }
 
@@ -36,6 +37,7 @@ namespace Tests
             {
                 string file = dir.Write("run.txt", "! dt = 9\n* dt = 8\nDT =\ndt = 0.25 ! step\nn = 3\nflag = no\ntitle = a=b\n");
                 Assert.Equal(0.25, new TxtDoubleParameter(file, "dt", 0).Value);
+                TempDir.CommaCulture(() => Assert.Equal(0.25, new TxtDoubleParameter(file, "dt", 0).Value));
                 Assert.Equal(3, new TxtIntParameter(file, "N", 0).Value);
                 Assert.False(new TxtBoolParameter(file, "flag", true).Value);
                 Assert.Equal("a", new TxtStringParameter(file, "title", "").Value);

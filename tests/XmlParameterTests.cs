@@ -60,6 +60,18 @@ namespace Tests
                 Assert.Equal("3.5", doc.SelectSingleNode("root/model/parameter[name='dt']/value").InnerText);
                 Assert.Equal("1 2 ", doc.SelectSingleNode("root/gui/run/parameter[name='new']/value").InnerText);
 
+                // an in-memory document, written through the document itself and through a node below the root
+                XmlDocument memory = new XmlDocument();
+                memory.LoadXml("<root><sub/></root>");
+                XmlParameter atDocument = new XmlParameter(memory, "root/model", "dt", 1);
+                atDocument.WriteXml();
+                atDocument.AsString = "4";
+                atDocument.WriteXml();
+                XmlNode sub = memory.SelectSingleNode("root/sub");
+                new XmlParameter(sub, "run", "n", 7).WriteXml();
+                Assert.Equal("4", new XmlParameter(memory, "root/model", "dt").AsString);
+                Assert.Equal("7", new XmlParameter(sub, "run", "n").AsString);
+
                 Exception fromFile = Assert.Throws<Exception>(() => new XmlParameter(file, "model", "dt").WriteXml());
                 Assert.Contains("only allowed", fromFile.Message);
             }
@@ -150,6 +162,9 @@ namespace Tests
                 Assert.Equal(50, table.Get(18));
                 Assert.Equal(0, table.Get(-1));
                 Assert.Equal(0, table.Get(30));
+                dir.Write("table.xml", "<root><tables><table1><name>heat</name><row><x>0</x><y>0.5</y></row><row><x>1.5</x><y>2</y></row></table1></tables></root>");
+                XmlParameter.SetCultureIndependent();
+                TempDir.CommaCulture(() => Assert.Equal(1.25, new XmlTable1Parameter(file, "tables", "heat").Get(0.75)));
                 string shown = TempDir.Console(table.Display);
                 Assert.Contains("x = hour [h]", shown);
                 Assert.Contains("y = ? [?]", shown);

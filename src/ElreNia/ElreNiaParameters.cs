@@ -166,13 +166,13 @@ namespace ElreNia
         private void parse(string str)
         {
             // Only space and tab separate items here; a semicolon is not a separator. Items use
-            // the current culture, not the '.' format.
+            // the '.' separator, like DoubleParameter.
             char[] separator = new char[] { ' ', '\t' };
             string[] strArray = str.Split(separator, StringSplitOptions.RemoveEmptyEntries);
             List<double> list = new List<double>();
             foreach (string str2 in strArray)
             {
-                list.Add(Convert.ToDouble(str2));
+                list.Add(Convert.ToDouble(str2, this.useDecimalPoint));
             }
             this.values = new double[list.Count];
             list.CopyTo(this.values);

@@ -26,12 +26,12 @@ namespace ElreNia
             {
                 if (str.Contains("=") && !((str.IndexOf('!') == 0) | (str.IndexOf('*') == 0)))
                 {
-                    // Splitting on both '=' and '!' removes a trailing comment: "dt = 5 ! step"
-                    // gives "5". A value that itself contains '=' is cut at that sign.
-                    string[] strArray = str.Split(new char[] { '=', '!' }, StringSplitOptions.RemoveEmptyEntries);
+                    // A trailing comment is cut off first: "dt = 5 ! step" gives "5". A value that
+                    // itself contains '=' is cut at that sign.
+                    string[] strArray = str.Split('!')[0].Split(new char[] { '=' }, StringSplitOptions.RemoveEmptyEntries);
                     // Names match case-insensitively. A line with no value after '=' is skipped,
                     // so a later line with the same name can still match.
-                    if ((2 <= strArray.Length) && (string.Compare(strArray[0].Trim(), this.name, true) == 0))
+                    if ((2 <= strArray.Length) && (strArray[1].Trim().Length > 0) && (string.Compare(strArray[0].Trim(), this.name, true) == 0))
                     {
                         this.strValue = strArray[1].Trim();
                         reader.Close();
@@ -58,9 +58,8 @@ namespace ElreNia
         {
             if (this.find())
             {
-                // The current culture decides the decimal separator, so "0.5" may fail or misparse
-                // where ',' is the separator.
-                this.value = Convert.ToDouble(this.strValue);
+                // Parsed with the '.' separator, so "0.5" reads the same on any machine.
+                this.value = Convert.ToDouble(this.strValue, System.Globalization.CultureInfo.InvariantCulture);
             }
             else
             {

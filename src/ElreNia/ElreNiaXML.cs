@@ -83,7 +83,7 @@ namespace ElreNia
                     if (overruleFile is XmlNode)
                     {
                         XmlNode node = overruleFile as XmlNode;
-                        this.filename = new Uri(node.BaseURI).LocalPath;
+                        this.filename = node.BaseURI.Length > 0 ? new Uri(node.BaseURI).LocalPath : "";
                         this.parNode = Xml.GetNode(node, xpath, false);
                     }
                     else
@@ -104,7 +104,7 @@ namespace ElreNia
                         this.rootNode = file as XmlNode;
                         if (this.rootNode != null)
                         {
-                            this.filename = new Uri(this.rootNode.BaseURI).LocalPath;
+                            this.filename = this.rootNode.BaseURI.Length > 0 ? new Uri(this.rootNode.BaseURI).LocalPath : "";
                             this.parNode = Xml.GetNode(this.rootNode, xpath, mustExist);
                         }
                         // Only parameters read from an XmlNode can be written back; a path string
@@ -279,7 +279,7 @@ namespace ElreNia
             }
             char[] separator = new char[] { '/' };
             string[] strArray = this.xpath.Split(separator, StringSplitOptions.RemoveEmptyEntries);
-            XmlDocument ownerDocument = this.rootNode.OwnerDocument;
+            XmlDocument ownerDocument = this.rootNode as XmlDocument ?? this.rootNode.OwnerDocument;
             if (ownerDocument.DocumentElement == null)
             {
                 ownerDocument.AppendChild(ownerDocument.CreateNode(XmlNodeType.XmlDeclaration, "", ""));
@@ -287,7 +287,7 @@ namespace ElreNia
             }
             if (this.parNode == null)
             {
-                this.parNode = ownerDocument.DocumentElement;
+                this.parNode = this.rootNode;
                 foreach (string str2 in strArray)
                 {
                     // Each segment is treated as a child element name, so segments containing
@@ -397,14 +397,14 @@ namespace ElreNia
             {
                 string s = list[i].SelectSingleNode("x").InnerText;
                 string str2 = list[i].SelectSingleNode("y").InnerText;
-                // Rows where either x or y is empty are skipped. Values are parsed with the
-                // current culture, not NumberFormat.
+                // Rows where either x or y is empty are skipped. Values are parsed with
+                // XmlParameter.NumberFormat.
                 if ((s.Length > 0) & (str2.Length > 0))
                 {
                     // The matrix grows by one row per accepted pair.
                     this.data.Resize(this.data.RowCount + 1, 2);
-                    this.data[this.data.RowCount - 1, 0] = Convert.ToDouble(s);
-                    this.data[this.data.RowCount - 1, 1] = Convert.ToDouble(str2);
+                    this.data[this.data.RowCount - 1, 0] = Convert.ToDouble(s, XmlParameter.NumberFormat);
+                    this.data[this.data.RowCount - 1, 1] = Convert.ToDouble(str2, XmlParameter.NumberFormat);
                 }
             }
         }

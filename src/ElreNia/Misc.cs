@@ -84,7 +84,7 @@ namespace ElreNia
 			switch (direction)
 			{
 				case eRoundingDirection.Up:
-					ts = dt.Subtract(DateTime.MinValue).Add(new TimeSpan(0, minutes, 0));
+					ts = dt.Subtract(DateTime.MinValue).Add(new TimeSpan(0, 0, minutes, 0, -1));
 					break;
 				case eRoundingDirection.Down:
 					ts = dt.Subtract(DateTime.MinValue);
@@ -94,10 +94,9 @@ namespace ElreNia
 					break;
 			}
 			// The offset is counted in whole minutes from DateTime.MinValue, so seconds are
-			// dropped. Adding a full step (Up) or half a step (Nearest) before truncating gives
-			// the rounding. For example, 10:07 rounded Nearest to 15 becomes 10:14, which
-			// truncates to 10:00. Up always adds a whole step, so a time already on the boundary
-			// moves one step later.
+			// dropped. Adding a step less one millisecond (Up) or half a step (Nearest) before
+			// truncating gives the rounding. For example, 10:07 rounded Nearest to 15 becomes
+			// 10:14, which truncates to 10:00. A time already on the boundary stays there with Up.
 			return DateTime.MinValue.Add(new TimeSpan(0, ((int)ts.TotalMinutes / minutes) * minutes, 0));
 		}
 

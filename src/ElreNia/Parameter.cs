@@ -37,7 +37,7 @@ namespace ElreNia
                 if (str.Contains(":"))
                 {
                     string[] strArray = str.Split(new char[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
-                    if (strArray[0].Trim() == this.name)
+                    if ((strArray.Length > 1) && (strArray[0].Trim() == this.name))
                     {
                         this.strValue = strArray[1].Trim();
                         reader.Close();
