@@ -63,14 +63,16 @@ namespace Tests
                 Assert.Equal("fast", mode.SelectedItem);
 
                 dt.Text = "3,5";
-                start.Text = "07:45";
+                start.Text = "07:23";
                 day.Text = "02-03-2021";
                 cooling.Checked = false;
                 mode.SelectedIndex = 0;
                 pars.ReadControl();
                 pars.WriteXml();
-                Assert.Equal(new[] { "3.5", "7.75", "02-03-2021", "False", "slow", "3" },
+                Assert.Equal(new[] { "3.5", "7.38", "02-03-2021", "False", "slow", "3" },
                     new[] { "dt", "start", "day", "cooling", "mode", "steps" }.Select(n => Value(doc, "gui", n)));
+                pars.ShowControl();
+                Assert.Equal("07:23", start.Text);
 
                 TextBoxParameter dayPar = (TextBoxParameter)pars.Lookup(day);
                 Assert.Same(dayPar, pars.Lookup("gui", "day"));
@@ -166,6 +168,8 @@ namespace Tests
 
                 heating.ShowControl();
                 grid[0, 1].Value = "";
+                grid.ClearSelection();
+                grid[1, 3].Selected = true;
                 Assert.True(heating.ReadControl());
                 heating.WriteXml();
                 heating.ReadXml();
@@ -174,6 +178,12 @@ namespace Tests
                 Assert.Equal(new[] { "01-09", "08:30=19", "00:00=15" }, Row(grid, 1));
                 Assert.Null(doc.SelectSingleNode("root/sim/heating/date2"));
 
+                doc.SelectSingleNode("root/sim/heating/date0/parameter[name='value2']/value").InnerText = "";
+                heating.ReadXml();
+                heating.ShowControl();
+                Assert.Equal("", grid[2, 0].Value);
+                grid[2, 0].Value = "=";
+                Assert.False(heating.ReadControl());
                 grid[2, 0].Value = "";
                 Assert.False(heating.ReadControl());
             }
@@ -186,6 +196,9 @@ namespace Tests
             using (Form form = new Form())
             {
                 DataGridView grid = Grid(form);
+                grid.AllowUserToAddRows = false;
+                grid.ColumnCount = 3;
+                grid.Rows.Add();
                 XmlDocument doc = Load(dir);
                 DateParameter source = Heating(doc);
                 source.ReadXml();
@@ -194,6 +207,7 @@ namespace Tests
                 copy.ShowControl();
                 Assert.Equal(new[] { "01-01", "06:00=18", "18:00=16" }, Row(grid, 0));
                 Assert.Equal(new[] { "01-06", "07:00=20", "22:00=15" }, Row(grid, 1));
+                Assert.Null(grid[0, 2].Value);
                 Assert.True(copy.ReadControl());
             }
         }

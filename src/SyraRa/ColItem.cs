@@ -98,7 +98,9 @@ namespace SyraRa
                         string[] parts = this.grid[this.Col, this.Row].Value.ToString().Split(separator, StringSplitOptions.RemoveEmptyEntries);
                         // A cell without a time part becomes time 0: "3,5" is stored as "0=3.5"
                         // when '.' is the separator. If the cell value starts with '=', the first
-                        // part is read as the value.
+                        // part is read as the value. A cell of only '=' is rejected.
+                        if (parts.Length == 0)
+                            return false;
                         if (parts.Length == 1)
                         {
                             this.Par.AsString = "0=" + Parameters.CorrectDecimalSeparator(parts[0]);
@@ -133,13 +135,12 @@ namespace SyraRa
         {
             if (this.grid != null)
             {
-                // The grid is kept at least Row+2 rows long by cloning row 0, so the target row
-                // exists with room after it. This needs the grid to already have a row.
+                // The grid is kept at least Row+2 rows long by adding blank rows, so the target row
+                // exists with room after it.
                 while (this.grid.Rows.Count < (this.Row + 2))
                 {
                     DataGridViewRowCollection rows = this.grid.Rows;
-                    object[] values = new object[] { this.grid.Rows[0].Clone() };
-                    rows.Add(values);
+                    rows.Add();
                 }
                 if (this.Par == null)
                 {
@@ -152,7 +153,12 @@ namespace SyraRa
                         {
                             char[] separator = new char[] { '=' };
                             string[] parts = this.Par.AsString.Split(separator, StringSplitOptions.RemoveEmptyEntries);
-                            if (parts.Length == 1)
+                            if (parts.Length == 0)
+                            {
+                                // An empty value is shown as it is stored.
+                                text = this.Par.AsString;
+                            }
+                            else if (parts.Length == 1)
                             {
                                 // A value with no time part is shown at "00:00".
                                 text = "00:00=" + parts[0];

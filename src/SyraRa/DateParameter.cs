@@ -141,8 +141,8 @@ namespace SyraRa
             (grid.Parent as Form).Height = Math.Min(500, (grid.RowTemplate.Height * (Dates.Count+2)) + 105);
             (grid.Parent as Form).Width = Math.Max(210, grid.Columns[0].Width + (grid.ColumnCount - 1) * grid.Columns[1].Width + 25);
             // Restores the cell selection recorded by the last ReadControl; both indexes start at
-            // zero.
-            grid.Rows[selectedRow].Cells[selectedCol].Selected = true;
+            // zero. A row beyond the shrunken grid moves to its last row.
+            grid.Rows[Math.Min(selectedRow, grid.RowCount - 1)].Cells[selectedCol].Selected = true;
         }
 
         // fields for remembering grid selection 

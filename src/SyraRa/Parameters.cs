@@ -116,10 +116,10 @@ namespace SyraRa
             if (doubleHour.IndexOf("op") >= 0 | doubleHour.IndexOf("on") >= 0)
                 return doubleHour;
             double hours = Math.Floor(Double.Parse(doubleHour, XmlParameter.NumberFormat));
-            // The fraction is converted back to minutes and truncated; for example, 6.38 gives
-            // 0.38 × 60 = 22.8, shown as "06:22".
+            // The fraction is converted back to minutes and rounded; for example, 6.38 gives
+            // 0.38 × 60 = 22.8, shown as "06:23".
             double mins  = ((Double.Parse(doubleHour, XmlParameter.NumberFormat) - hours) * 600) / 10;
-            return String.Format(XmlParameter.NumberFormat,"{0,2:d2}:{1,2:d2}", (int)hours, (int)mins);
+            return String.Format(XmlParameter.NumberFormat,"{0,2:d2}:{1,2:d2}", (int)hours, (int)Math.Round(mins));
         }
 
 
