@@ -27,9 +27,7 @@ namespace ElreNia
             else
             {
                 this.value = _default;
-                string message = "Parameter " + this.name + " not found. Defaultvalue used ({0})";
-                object[] objArray1 = new object[] { this.value };
-                Console.WriteLine(message, objArray1);
+                Console.WriteLine("Parameter " + this.name + " not found. Defaultvalue used ({0})", this.value);
             }
         }
 
@@ -58,9 +56,7 @@ namespace ElreNia
             else
             {
                 this.value = _default;
-                string message = "Parameter " + this.name + " not found. Defaultvalue used ({0})";
-                object[] objArray1 = new object[] { this.value };
-                Console.WriteLine(message, objArray1);
+                Console.WriteLine("Parameter " + this.name + " not found. Defaultvalue used ({0})", this.value);
             }
         }
 
@@ -94,9 +90,7 @@ namespace ElreNia
             else
             {
                 this.value = _default;
-                string message = "Parameter " + this.name + " not found. Defaultvalue used ({0})";
-                object[] objArray1 = new object[] { this.value };
-                Console.WriteLine(message, objArray1);
+                Console.WriteLine("Parameter " + this.name + " not found. Defaultvalue used ({0})", this.value);
             }
         }
 
@@ -124,9 +118,7 @@ namespace ElreNia
             else
             {
                 this.value = _default;
-                string message = "Parameter " + this.name + " not found. Defaultvalue used ({0})";
-                object[] objArray1 = new object[] { this.value };
-                Console.WriteLine(message, objArray1);
+                Console.WriteLine("Parameter " + this.name + " not found. Defaultvalue used ({0})", this.value);
             }
         }
 
@@ -157,9 +149,7 @@ namespace ElreNia
             else
             {
                 this.parse(_default);
-                string message = "Parameter " + this.name + " not found. Defaultvalue used ({0})";
-                object[] objArray1 = new object[] { _default };
-                Console.WriteLine(message, objArray1);
+                Console.WriteLine("Parameter " + this.name + " not found. Defaultvalue used ({0})", _default);
             }
         }
 
@@ -170,9 +160,9 @@ namespace ElreNia
             char[] separator = new char[] { ' ', '\t' };
             string[] strArray = str.Split(separator, StringSplitOptions.RemoveEmptyEntries);
             List<double> list = new List<double>();
-            foreach (string str2 in strArray)
+            foreach (string item in strArray)
             {
-                list.Add(Convert.ToDouble(str2, this.useDecimalPoint));
+                list.Add(Convert.ToDouble(item, this.useDecimalPoint));
             }
             this.values = new double[list.Count];
             list.CopyTo(this.values);

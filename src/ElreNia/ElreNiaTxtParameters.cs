@@ -21,24 +21,24 @@ namespace ElreNia
         public bool find()
         {
             System.IO.StreamReader reader = new System.IO.StreamReader(this.filename);
-            string str = reader.ReadLine();
-            while (str != null)
+            string line = reader.ReadLine();
+            while (line != null)
             {
-                if (str.Contains("=") && !((str.IndexOf('!') == 0) | (str.IndexOf('*') == 0)))
+                if (line.Contains("=") && !((line.IndexOf('!') == 0) | (line.IndexOf('*') == 0)))
                 {
                     // A trailing comment is cut off first: "dt = 5 ! step" gives "5". A value that
                     // itself contains '=' is cut at that sign.
-                    string[] strArray = str.Split('!')[0].Split(new char[] { '=' }, StringSplitOptions.RemoveEmptyEntries);
+                    string[] parts = line.Split('!')[0].Split(new char[] { '=' }, StringSplitOptions.RemoveEmptyEntries);
                     // Names match case-insensitively. A line with no value after '=' is skipped,
                     // so a later line with the same name can still match.
-                    if ((2 <= strArray.Length) && (strArray[1].Trim().Length > 0) && (string.Compare(strArray[0].Trim(), this.name, true) == 0))
+                    if ((2 <= parts.Length) && (parts[1].Trim().Length > 0) && (string.Compare(parts[0].Trim(), this.name, true) == 0))
                     {
-                        this.strValue = strArray[1].Trim();
+                        this.strValue = parts[1].Trim();
                         reader.Close();
                         return true;
                     }
                 }
-                str = reader.ReadLine();
+                line = reader.ReadLine();
             }
             reader.Close();
             return false;
@@ -64,9 +64,7 @@ namespace ElreNia
             else
             {
                 this.value = _default;
-                string message = "Parameter " + this.name + " not found. Defaultvalue used ({0})";
-                object[] objArray1 = new object[] { this.value };
-                Console.WriteLine(message, objArray1);
+                Console.WriteLine("Parameter " + this.name + " not found. Defaultvalue used ({0})", this.value);
             }
         }
 
@@ -94,9 +92,7 @@ namespace ElreNia
             else
             {
                 this.value = _default;
-                string message = "Parameter " + this.name + " not found. Defaultvalue used ({0})";
-                object[] objArray1 = new object[] { this.value };
-                Console.WriteLine(message, objArray1);
+                Console.WriteLine("Parameter " + this.name + " not found. Defaultvalue used ({0})", this.value);
             }
         }
 
@@ -129,9 +125,7 @@ namespace ElreNia
             else
             {
                 this.value = _default;
-                string message = "Parameter " + this.name + " not found. Defaultvalue used ({0})";
-                object[] objArray1 = new object[] { this.value };
-                Console.WriteLine(message, objArray1);
+                Console.WriteLine("Parameter " + this.name + " not found. Defaultvalue used ({0})", this.value);
             }
         }
 
@@ -159,9 +153,7 @@ namespace ElreNia
             else
             {
                 this.value = _default;
-                string message = "Parameter " + this.name + " not found. Defaultvalue used ({0})";
-                object[] objArray1 = new object[] { this.value };
-                Console.WriteLine(message, objArray1);
+                Console.WriteLine("Parameter " + this.name + " not found. Defaultvalue used ({0})", this.value);
             }
         }
 

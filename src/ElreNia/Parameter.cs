@@ -19,8 +19,7 @@ namespace ElreNia
         {
             this.name = _name;
             this.filename = _filename;
-            CultureInfo iNSTALLEDUICulture = CultureInfo.InstalledUICulture;
-            this.useDecimalPoint = (NumberFormatInfo)iNSTALLEDUICulture.NumberFormat.Clone();
+            this.useDecimalPoint = (NumberFormatInfo)CultureInfo.InstalledUICulture.NumberFormat.Clone();
             this.useDecimalPoint.NumberDecimalSeparator = ".";
         }
 
@@ -31,20 +30,20 @@ namespace ElreNia
         public bool find()
         {
             StreamReader reader = new StreamReader(this.filename);
-            string str = reader.ReadLine();
-            while (str != null)
+            string line = reader.ReadLine();
+            while (line != null)
             {
-                if (str.Contains(":"))
+                if (line.Contains(":"))
                 {
-                    string[] strArray = str.Split(new char[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
-                    if ((strArray.Length > 1) && (strArray[0].Trim() == this.name))
+                    string[] parts = line.Split(new char[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
+                    if ((parts.Length > 1) && (parts[0].Trim() == this.name))
                     {
-                        this.strValue = strArray[1].Trim();
+                        this.strValue = parts[1].Trim();
                         reader.Close();
                         return true;
                     }
                 }
-                str = reader.ReadLine();
+                line = reader.ReadLine();
             }
             reader.Close();
             return false;
