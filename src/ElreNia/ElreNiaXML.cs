@@ -32,7 +32,7 @@ namespace ElreNia
         {
             this.Process(file, xpath, name, true);
             // Xml.GetNode is called here without an explicit mustExist argument.
-            this.value = Xml.GetNodeValue(Xml.GetNode(this.parNode, "value", true));
+            this.value = Xml.GetNodeValue(Xml.GetNode(this.parNode, "value"));
             this.log(this.value, false);
         }
 
@@ -89,9 +89,9 @@ namespace ElreNia
                     else
                     {
                         this.filename = overruleFile as string;
-                        XmlDocument root = new XmlDocument();
-                        root.Load(this.filename);
-                        this.parNode = Xml.GetNode(root.DocumentElement, xpath, false);
+                        XmlDocument document = new XmlDocument();
+                        document.Load(this.filename);
+                        this.parNode = Xml.GetNode(document.DocumentElement, xpath, false);
                     }
                     Xml.ShowMessages = showMessages;
                 }
@@ -114,9 +114,9 @@ namespace ElreNia
                     else
                     {
                         this.filename = file as string;
-                        XmlDocument document2 = new XmlDocument();
-                        document2.Load(this.filename);
-                        this.parNode = Xml.GetNode(document2.DocumentElement, xpath, mustExist);
+                        XmlDocument document = new XmlDocument();
+                        document.Load(this.filename);
+                        this.parNode = Xml.GetNode(document.DocumentElement, xpath, mustExist);
                         this.fromXml = false;
                     }
                 }
@@ -146,7 +146,7 @@ namespace ElreNia
                     str = " -> not found, default used";
                 }
                 StreamWriter writer = new StreamWriter(logFile, true);
-                writer.WriteLine("{0,-30} {1,15} {2,-20} {3} {4}", new object[] { this.name, value, this.unit, this.filename, str });
+                writer.WriteLine("{0,-30} {1,15} {2,-20} {3} {4}", this.name, value, this.unit, this.filename, str);
                 writer.Close();
             }
         }
@@ -188,19 +188,17 @@ namespace ElreNia
         {
             get
             {
-                List<double> list;
+                List<double> list = new List<double>();
                 try
                 {
                     char[] separator = new char[] { ' ', ';', '\t' };
                     // Space, semicolon and tab all separate items, and repeated separators are
                     // collapsed. An empty value gives an empty list.
-                    string[] strArray = this.value.Split(separator, StringSplitOptions.RemoveEmptyEntries);
-                    List<double> list2 = new List<double>();
-                    foreach (string str in strArray)
+                    string[] items = this.value.Split(separator, StringSplitOptions.RemoveEmptyEntries);
+                    foreach (string item in items)
                     {
-                        list2.Add(Convert.ToDouble(str, NumberFormat));
+                        list.Add(Convert.ToDouble(item, NumberFormat));
                     }
-                    list = list2;
                 }
                 catch
                 {
@@ -214,18 +212,16 @@ namespace ElreNia
         {
             get
             {
-                List<int> list;
+                List<int> list = new List<int>();
                 try
                 {
                     char[] separator = new char[] { ' ', ';', '\t' };
-                    string[] strArray = this.value.Split(separator, StringSplitOptions.RemoveEmptyEntries);
-                    List<int> list2 = new List<int>();
-                    foreach (string str in strArray)
+                    string[] items = this.value.Split(separator, StringSplitOptions.RemoveEmptyEntries);
+                    foreach (string item in items)
                     {
                         // Parsed with the current culture, not NumberFormat.
-                        list2.Add(Convert.ToInt32(str));
+                        list.Add(Convert.ToInt32(item));
                     }
-                    list = list2;
                 }
                 catch
                 {
@@ -277,8 +273,7 @@ namespace ElreNia
             {
                 throw new Exception(string.Format("Writing of {0} only allowed to XmlDocument objects", this.name));
             }
-            char[] separator = new char[] { '/' };
-            string[] strArray = this.xpath.Split(separator, StringSplitOptions.RemoveEmptyEntries);
+            string[] segments = this.xpath.Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
             XmlDocument ownerDocument = this.rootNode as XmlDocument ?? this.rootNode.OwnerDocument;
             if (ownerDocument.DocumentElement == null)
             {
@@ -288,14 +283,14 @@ namespace ElreNia
             if (this.parNode == null)
             {
                 this.parNode = this.rootNode;
-                foreach (string str2 in strArray)
+                foreach (string segment in segments)
                 {
                     // Each segment is treated as a child element name, so segments containing
                     // predicates are not supported here.
-                    XmlNode node = this.parNode.SelectSingleNode(str2);
+                    XmlNode node = this.parNode.SelectSingleNode(segment);
                     if (node == null)
                     {
-                        this.parNode = this.parNode.AppendChild(ownerDocument.CreateElement(str2));
+                        this.parNode = this.parNode.AppendChild(ownerDocument.CreateElement(segment));
                     }
                     else
                     {
@@ -395,16 +390,16 @@ namespace ElreNia
             XmlNodeList list = node.SelectNodes("row");
             for (int i = 0; i < list.Count; i++)
             {
-                string s = list[i].SelectSingleNode("x").InnerText;
-                string str2 = list[i].SelectSingleNode("y").InnerText;
+                string x = list[i].SelectSingleNode("x").InnerText;
+                string y = list[i].SelectSingleNode("y").InnerText;
                 // Rows where either x or y is empty are skipped. Values are parsed with
                 // XmlParameter.NumberFormat.
-                if ((s.Length > 0) & (str2.Length > 0))
+                if ((x.Length > 0) & (y.Length > 0))
                 {
                     // The matrix grows by one row per accepted pair.
                     this.data.Resize(this.data.RowCount + 1, 2);
-                    this.data[this.data.RowCount - 1, 0] = Convert.ToDouble(s, XmlParameter.NumberFormat);
-                    this.data[this.data.RowCount - 1, 1] = Convert.ToDouble(str2, XmlParameter.NumberFormat);
+                    this.data[this.data.RowCount - 1, 0] = Convert.ToDouble(x, XmlParameter.NumberFormat);
+                    this.data[this.data.RowCount - 1, 1] = Convert.ToDouble(y, XmlParameter.NumberFormat);
                 }
             }
         }
