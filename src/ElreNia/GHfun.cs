@@ -60,12 +60,12 @@ namespace ElreNia
 
         public static double Deg(double x)
         {
-            return x*180.0/3.1415926535897932385;
+            return x*180.0/Math.PI;
         }
 
         public static double Rad(double x)
         {
-            return x*3.1415926535897932385/180.0;
+            return x*Math.PI/180.0;
         }
 
         public static double Sind(double x)

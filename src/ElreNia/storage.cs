@@ -141,7 +141,7 @@ namespace ElreNia
             }
 
             //check for low amount of missing data
-            if (Convert.ToDouble(sum) / (double) (res.RowCount) < 1.0 - maxMissing)
+            if (Convert.ToDouble(sum) / res.RowCount < 1.0 - maxMissing)
             {
                 error(string.Format("more than {0}/% missing data", maxMissing*100.0));
                 return null;
@@ -150,15 +150,15 @@ namespace ElreNia
             Matrix xm = new Matrix(sum);
             Matrix ym = new Matrix(sum);
 
-            int dummy = 0;
+            int present = 0;
             for ( int k = 0; k < res.RowCount; k++)
             {
                 if (res[k, 1] > 0)
                 {
                     // X positions are absolute row indexes, matching the xa grids below.
-                    xm[dummy] = startIndex + k;
-                    ym[dummy] = res[k, 0];
-                    dummy++;
+                    xm[present] = startIndex + k;
+                    ym[present] = res[k, 0];
+                    present++;
                 }
             }
 
