@@ -139,8 +139,7 @@ namespace SyraRa
                 // exists with room after it.
                 while (this.grid.Rows.Count < (this.Row + 2))
                 {
-                    DataGridViewRowCollection rows = this.grid.Rows;
-                    rows.Add();
+                    this.grid.Rows.Add();
                 }
                 if (this.Par == null)
                 {

@@ -88,8 +88,8 @@ namespace SyraRa
         {
             this.defaultvalue = defaultvalue;
             this.textBox = control;
-            base.control = control;
-            base.guiName = guiName;
+            this.control = control;
+            this.guiName = guiName;
         }
 
         /// <summary>
@@ -100,13 +100,13 @@ namespace SyraRa
         {
             this.defaultvalue = defaultvalue;
             this.textBox = null;
-            base.control = null;
-            base.guiName = "";
+            this.control = null;
+            this.guiName = "";
         }
 
         public override void ReadXml()
         {
-            this.Par = new XmlParameter(base.root, base.xpath, base.name, this.defaultvalue);
+            this.Par = new XmlParameter(this.root, this.xpath, this.name, this.defaultvalue);
         }
 
         /// <summary>
@@ -119,7 +119,7 @@ namespace SyraRa
             {
                 return true;
             }
-            switch (base.format)
+            switch (this.format)
             {
                 case Format.Double:
                     this.Par.AsString = Parameters.CorrectDecimalSeparator(this.textBox.Text);
@@ -151,7 +151,7 @@ namespace SyraRa
         {
             if (this.textBox != null)
             {
-                if (base.format == Format.Time)
+                if (this.format == Format.Time)
                 {
                     // Time values are stored as hour numbers and shown as time text; the
                     // conversion is done by the Parameters helpers.
@@ -172,7 +172,7 @@ namespace SyraRa
         {
             try
             {
-                switch (base.format)
+                switch (this.format)
                 {
                     case Format.None:
                         break;
@@ -206,7 +206,7 @@ namespace SyraRa
         /// </summary>
         public override void WriteParfile(StreamWriter parfile)
         {
-            parfile.WriteLine("{0}: {1}", base.name, this.Par.AsString);
+            parfile.WriteLine("{0}: {1}", this.name, this.Par.AsString);
         }
         public override void WriteXml()
         {
@@ -225,13 +225,13 @@ namespace SyraRa
         {
             this.defaultvalue = defaultvalue;
             this.checkBox = control;
-            base.control = control;
-            base.guiName = guiName;
+            this.control = control;
+            this.guiName = guiName;
         }
 
         public override void ReadXml()
         {
-            this.Par = new XmlParameter(base.root, base.xpath, base.name, this.defaultvalue);
+            this.Par = new XmlParameter(this.root, this.xpath, this.name, this.defaultvalue);
         }
 
         public override bool ReadControl()
@@ -254,7 +254,7 @@ namespace SyraRa
 
         public override void WriteParfile(StreamWriter parfile)
         {
-            parfile.WriteLine("{0}: {1}", base.name, this.Par.AsString);
+            parfile.WriteLine("{0}: {1}", this.name, this.Par.AsString);
         }
         public override void WriteXml()
         {
@@ -273,21 +273,21 @@ namespace SyraRa
         {
             this.defaultvalue = defaultvalue;
             this.comboBox = control;
-            base.control = control;
-            base.guiName = guiName;
+            this.control = control;
+            this.guiName = guiName;
         }
 
         public ComboBoxParameter(string xpath, string name, object defaultvalue) : base(xpath, name)
         {
             this.defaultvalue = defaultvalue;
             this.comboBox = null;
-            base.control = null;
-            base.guiName = "";
+            this.control = null;
+            this.guiName = "";
         }
 
         public override void ReadXml()
         {
-            this.Par = new XmlParameter(base.root, base.xpath, base.name, this.defaultvalue);
+            this.Par = new XmlParameter(this.root, this.xpath, this.name, this.defaultvalue);
         }
 
         public override bool ReadControl()
@@ -327,7 +327,7 @@ namespace SyraRa
 
         public override void WriteParfile(StreamWriter parfile)
         {
-            parfile.WriteLine("{0}: {1}", base.name, this.Par.AsString);
+            parfile.WriteLine("{0}: {1}", this.name, this.Par.AsString);
         }
         public override void WriteXml()
         {

@@ -90,7 +90,7 @@ namespace SyraRa
                     p.WriteParfile(parfile);
         }
 
-        /// convert e.g. "06:23" into "8.38" 
+        /// convert e.g. "06:23" into "6.38" 
         public static string ToDoubleHour(string timeString)
         {
             // if the number format is English, first replace comma 
@@ -101,16 +101,16 @@ namespace SyraRa
             if (timeString.IndexOf("op") >= 0 | timeString.IndexOf("on") >= 0)
                 return timeString;
             
-            string[]  T = timeString.Split(new char[] {':'},StringSplitOptions.RemoveEmptyEntries);
-            double val = Convert.ToDouble(T[0], XmlParameter.NumberFormat);
+            string[]  parts = timeString.Split(new char[] {':'},StringSplitOptions.RemoveEmptyEntries);
+            double val = Convert.ToDouble(parts[0], XmlParameter.NumberFormat);
             // Hours are clamped to 0 to 24 before the minutes are added, so "25:30" gives 24.50.
             val = Math.Max(Math.Min(val, 24), 0);
-            if (T.Length > 1)
-                val += Convert.ToDouble(T[1], XmlParameter.NumberFormat) * 10 / 600;
+            if (parts.Length > 1)
+                val += Convert.ToDouble(parts[1], XmlParameter.NumberFormat) * 10 / 600;
             return String.Format(XmlParameter.NumberFormat,"{0,1:F2}", val);
         }
 
-        /// convert e.g. "8.38" into "06:23" 
+        /// convert e.g. "6.38" into "06:23" 
         public static string ToTimeString(string doubleHour)
         {
             if (doubleHour.IndexOf("op") >= 0 | doubleHour.IndexOf("on") >= 0)
